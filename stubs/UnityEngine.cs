@@ -95,15 +95,9 @@ public class Object
 
     internal static void Flush()
     {
-        foreach (var o in pending.ToArray()) {
-            if (o is GameObject g) {
-                g.transform.SetParent(null);
-                Remove(g);
-            }
-            else if (o is Component c) {
-                c.gameObject.components.Remove(c);
-                c.destroyed = true;
-            }
+        foreach (var g in pending.OfType<GameObject>().ToArray()) {
+            g.transform.SetParent(null);
+            Remove(g);
         }
         pending.Clear();
     }
@@ -258,7 +252,8 @@ public static class Physics
     internal static void Step()
     {
         var colliders = Colliders().ToArray();
-        var ground = colliders.Where(c => !c.isTrigger && !c.GetComponent<Rigidbody>()).ToArray();
+        var onBody = colliders.Where(c => c.GetComponent<Rigidbody>()).ToHashSet();
+        var ground = colliders.Where(c => !c.isTrigger && !onBody.Contains(c)).ToArray();
         foreach (var rb in Object.Live<Rigidbody>().ToArray()) {
             var v = rb.velocity;
             if (rb.useGravity) v += gravity * Time.deltaTime;
@@ -279,7 +274,7 @@ public static class Physics
         var now = new HashSet<(Collider, Collider)>();
         foreach (var a in colliders)
             foreach (var b in colliders)
-                if (a.isTrigger && a.gameObject != b.gameObject && (a.GetComponent<Rigidbody>() || b.GetComponent<Rigidbody>())
+                if (a.isTrigger && a.gameObject != b.gameObject && (onBody.Contains(a) || onBody.Contains(b))
                     && !now.Contains((b, a)) && Overlap(a, b))
                     now.Add((a, b));
         foreach (var (a, b) in now.Where(pair => !touching.Contains(pair))) {
