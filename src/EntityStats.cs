@@ -61,14 +61,14 @@ public class EntityStats : MonoBehaviour
     protected void Update()
     {
         // After a hit, regeneration waits RegenerateTime seconds (5), then restores 10 health per
-        // second up to MaxHealth.
+        // second up to MaxHealth, until death.
         if (regeneratetime > 0) {
             regeneratetime -= Time.deltaTime;
             return;
         }
 
         else {
-            if (Health < MaxHealth) {
+            if (Health < MaxHealth && !died) {
                 Health += 10 * Time.deltaTime;
                 if (health > MaxHealth) {
                     // Clamps the overshoot from the last regeneration frame. For example, 99.9 +

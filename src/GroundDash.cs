@@ -33,7 +33,8 @@ public class GroundDash : MonoBehaviour
         }
         isDashing = true;
         var force = Vector3.down * DashSpeed;
-        rb.AddForce(force , ForceMode.Impulse);
+        // Set at once, so this frame's Update doesn't read the slow apex speed as the landing.
+        rb.velocity += force / rb.mass;
     }
 
     // Update is called once per frame

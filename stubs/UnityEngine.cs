@@ -206,8 +206,10 @@ public class Rigidbody : Component
     public float mass = 1, drag;
     public bool useGravity = true;
     public RigidbodyConstraints constraints;
+    internal Vector3 pushed;
+    // As in the engine, a force reaches the velocity at the next physics step.
     public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) =>
-        velocity += force / mass * (mode == ForceMode.Force ? Time.deltaTime : 1);
+        pushed += force / mass * (mode == ForceMode.Force ? Time.deltaTime : 1);
 }
 
 public class Collider : Component
@@ -255,7 +257,8 @@ public static class Physics
         var onBody = colliders.Where(c => c.GetComponent<Rigidbody>()).ToHashSet();
         var ground = colliders.Where(c => !c.isTrigger && !onBody.Contains(c)).ToArray();
         foreach (var rb in Object.Live<Rigidbody>().ToArray()) {
-            var v = rb.velocity;
+            var v = rb.velocity + rb.pushed;
+            rb.pushed = Vector3.zero;
             if (rb.useGravity) v += gravity * Time.deltaTime;
             v *= Math.Max(0, 1 - rb.drag * Time.deltaTime);
             if (rb.constraints.HasFlag(RigidbodyConstraints.FreezePositionX)) v.x = 0;

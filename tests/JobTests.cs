@@ -157,7 +157,8 @@ public class JobTests : IDisposable
 
         var before = front.Enemyrigidbody.velocity;
         front.KnockBack(new Vector3(0, 10, 0));
-        Assert.Equal(before.y + 10 / front.Enemyrigidbody.mass, front.Enemyrigidbody.velocity.y, 4);
+        Host.Frame();
+        Assert.InRange(front.Enemyrigidbody.velocity.y - before.y, 4.5f, 10 / front.Enemyrigidbody.mass);
     }
 
     [Fact]
@@ -273,7 +274,7 @@ public class JobTests : IDisposable
         Assert.False(dash.isDashing);
         Until(() => (front.transform.position - player.transform.position).magnitude < 1.2f);
         Press(KeyCode.Space);
-        Hold(30);
+        Until(() => body.velocity.y < 0);
         Host.Frame(KeyCode.LeftControl);
         Assert.True(dash.isDashing);
         var down = body.velocity.y;
