@@ -115,7 +115,7 @@ public class PlayerMovement : MonoBehaviour
         PlayerAnimations.isWalking = Lastmovementforce != Vector3.zero;
         PlayerAnimations.isRolling = isRolling;
 
-        RollKnockbakc();
+        RollKnockback();
 
 
 
@@ -202,7 +202,7 @@ public class PlayerMovement : MonoBehaviour
     /// While rolling, every entity within 1.5 units is knocked back each frame without taking
     /// damage.
     /// </summary>
-    private void RollKnockbakc() {
+    private void RollKnockback() {
         if (isRolling) {
             var coll = Physics.OverlapSphere(transform.position , 1.5f);
             foreach (var c in coll) {
