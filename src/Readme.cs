@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 // ReSharper disable once CheckNamespace
-// ReSharper disable once CheckNamespace
 public class Readme : ScriptableObject
 {
     public Texture2D icon;
