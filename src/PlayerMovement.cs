@@ -134,8 +134,7 @@ public class PlayerMovement : MonoBehaviour
         }
         // Clearing vertical velocity makes every jump reach the same height, even mid-fall.
         PlayerRigidbody.velocity = new Vector3(PlayerRigidbody.velocity.x, 0, PlayerRigidbody.velocity.z);
-        var targetdir = Vector3.up * JumpSpeed;
-        PlayerRigidbody.AddForce(targetdir, ForceMode.Impulse);
+        PlayerRigidbody.AddForce(Vector3.up * JumpSpeed, ForceMode.Impulse);
         PlayerAnimations.JumpSFX.PlaySFX().RandomPitchRange(-0.2f, 0.2f);
 
     }
