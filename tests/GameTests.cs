@@ -8,8 +8,8 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job of ../shared/JOBS.md: the start's level, keys held for frames, the result read.</summary>
-public class JobTests : IDisposable
+/// <summary>The start's level, keys held for frames, the result read.</summary>
+public class GameTests : IDisposable
 {
     const float dt = 1 / 60f;
     readonly TextWriter stdout = Console.Out;
@@ -22,7 +22,7 @@ public class JobTests : IDisposable
     EnemyMovement front => level.Enemies[0];
     EntityStats frontStats => front.GetComponent<EntityStats>();
 
-    public JobTests()
+    public GameTests()
     {
         Console.SetOut(console);
         Host.Frame();
