@@ -38,7 +38,7 @@ public static class Program
     public static string Status(Level level)
     {
         var p = level.Player;
-        var line = $"t={Host.Frames / 60f:0.00}s";
+        var line = $"t={Host.Frames * Time.deltaTime:0.00}s";
         if (p) {
             var stats = p.GetComponent<EntityStats>();
             line += $" player {p.transform.position} health {stats.Health:0.#} attack {stats.AttackPower:0.#}"

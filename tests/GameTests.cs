@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// <summary>The start's level, keys held for frames, the result read.</summary>
 public class GameTests : IDisposable
 {
-    const float dt = 1 / 60f;
+    static float dt => Time.deltaTime;
     readonly TextWriter stdout = Console.Out;
     readonly StringWriter console = new StringWriter();
     readonly Level level = Level.Build();
